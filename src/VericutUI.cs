@@ -335,7 +335,7 @@ namespace vericut.csproj
                     }
 
 
-                    writer.writeSTLForPart(writer.STRCoordinateSystemName);
+                    bRes = writer.writeSTLForPart(writer.STRCoordinateSystemName);
                     if (bRes == false)
                     {
                         waitForm.Close();
@@ -403,7 +403,7 @@ namespace vericut.csproj
             sParent = System.IO.Path.GetDirectoryName(csFilePath);
             if (sParent.Length > 0)
             {
-                int i = sParent.LastIndexOf("\\");
+                int i = sParent.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 sParent = sParent.Substring(0, i); // get the parent folder
             }
             return sParent;

@@ -1,0 +1,1 @@
+Placeholder for the simulator's control file of a Fanuc mill controller, from the simulator's own library.
