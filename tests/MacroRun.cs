@@ -46,8 +46,12 @@ namespace vericut.tests
                             dialog = form;
                             run.DialogOpened = true;
                             handling = true;
-                            onDialog(form);
-                            handling = false;
+                            // after this tick, so that the timer ticks in the dialogs that the handler opens
+                            form.BeginInvoke((MethodInvoker)delegate
+                            {
+                                onDialog(form);
+                                handling = false;
+                            });
                         }
                         else if (form == dialog && !handling && form.Visible && !run.DialogLeftOpen)
                         {
