@@ -12,11 +12,9 @@ namespace vericut.tests
     {
         private static readonly string Simulator = Path.Combine(MacroRun.Root, "stubs", "vericut");
 
-        /// <summary>Starts the macro on a copy of the sample, sets the dialog, presses OK; returns the run and the output folder.</summary>
-        private static MacroRun Export(string sample, bool run, out string folder, string templateFolder = null, string simulatorPath = null)
+        /// <summary>Starts the macro on the part, sets the dialog and presses OK.</summary>
+        private static MacroRun Export(string part, bool run, string templateFolder = null, string simulatorPath = null)
         {
-            string part = MacroRun.CopySample(sample);
-            folder = Path.GetDirectoryName(part);
             return MacroRun.Start(part, dialog =>
             {
                 if (templateFolder != null)
@@ -46,8 +44,8 @@ namespace vericut.tests
         public void OkWritesEveryFileInTheCoordinateSystemAndTheProjectNamesThem()
         {
             MacroRun.ForgetSettings();
-            string folder;
-            MacroRun run = Export("bracket.sldprt", true, out folder);
+            string folder = Path.GetDirectoryName(MacroRun.CopySample("bracket.sldprt"));
+            MacroRun run = Export(Path.Combine(folder, "bracket.sldprt"), true);
 
             Assert.Empty(run.Messages);
             Assert.False(run.DialogLeftOpen);
@@ -83,8 +81,8 @@ namespace vericut.tests
         public void OkWithoutFixtureOrCoordinateSystemGivesAProjectWithoutThem()
         {
             MacroRun.ForgetSettings();
-            string folder;
-            MacroRun run = Export("shaft.sldprt", false, out folder);
+            string folder = Path.GetDirectoryName(MacroRun.CopySample("shaft.sldprt"));
+            MacroRun run = Export(Path.Combine(folder, "shaft.sldprt"), false);
 
             Assert.Empty(run.Messages);
             XElement project = XElement.Load(Path.Combine(folder, "shaft.vcproject"));
@@ -104,12 +102,25 @@ namespace vericut.tests
             Directory.CreateDirectory(templates);
             foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")).Where(f => !f.EndsWith(".ctl")))
                 File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
-            string folder;
+            string part = MacroRun.CopySample("bracket.sldprt");
 
-            MacroRun run = Export("bracket.sldprt", false, out folder, templates);
+            MacroRun run = Export(part, false, templates);
 
             Assert.Equal(new[] { "Error: Invalid/No Controller file selected. please select the file and try again" }, run.Messages);
-            Assert.Single(Directory.GetFiles(folder));
+            Assert.Equal(new[] { part }, Directory.GetFiles(Path.GetDirectoryName(part)));
+        }
+
+        [Fact]
+        public void OkStopsWhenThePartCanNotBeSaved()
+        {
+            MacroRun.ForgetSettings();
+            string part = MacroRun.CopySample("bracket.sldprt");
+            Directory.CreateDirectory(Path.ChangeExtension(part, null) + "_part.stl");
+
+            MacroRun run = Export(part, false);
+
+            Assert.Equal(new[] { "Error: Can not generate STL for part" }, run.Messages);
+            Assert.False(File.Exists(Path.ChangeExtension(part, ".vcproject")));
         }
 
         [Fact]
@@ -120,8 +131,7 @@ namespace vericut.tests
             Directory.CreateDirectory(templates);
             foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")))
                 File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
-            string folder;
-            Assert.Empty(Export("bracket.sldprt", false, out folder, templates, "/opt/simulator").Messages);
+            Assert.Empty(Export(MacroRun.CopySample("bracket.sldprt"), false, templates, "/opt/simulator").Messages);
             string[] shown = null;
 
             MacroRun.Start(MacroRun.CopySample("bracket.sldprt"), dialog =>
