@@ -136,10 +136,7 @@ namespace CAMWORKSLib
             if (machine == null)
                 return null;
             ICWToolCrib crib = new CWToolCrib(part.Of("tool").Select(r => new CWMillTool(r)).ToList());
-            int axes = int.Parse(machine[2]);
-            if (machine[1] == "turn")
-                return new CWTurnMachine(crib, (CWMachineNoOfAxis)axes);
-            return new CWMillMachine(crib, axes);
+            return new CWMachine(machine[1] == "turn" ? CWMachineTypes_e.CWTurn : CWMachineTypes_e.CWMill, int.Parse(machine[2]), crib);
         }
 
         public ICWStock IGetStock()
@@ -178,33 +175,22 @@ namespace CAMWORKSLib
         }
     }
 
-    internal sealed class CWMillMachine : ICWMillMachine
+    /// <summary>A mill or a turn machine, by its type; its axes are its index type.</summary>
+    internal sealed class CWMachine : ICWMillMachine, ICWTurnMachine
     {
         private readonly ICWToolCrib crib;
+        private readonly int axes;
 
-        public CWMillMachine(ICWToolCrib crib, int indexType)
+        public CWMachine(CWMachineTypes_e machType, int axes, ICWToolCrib crib)
         {
+            MachType = (int)machType;
+            this.axes = axes;
             this.crib = crib;
-            IndexType = indexType;
         }
 
-        public int MachType { get { return (int)CWMachineTypes_e.CWMill; } }
-        public int IndexType { get; private set; }
-        public ICWToolCrib IGetToolCrib() { return crib; }
-    }
-
-    internal sealed class CWTurnMachine : ICWTurnMachine
-    {
-        private readonly ICWToolCrib crib;
-
-        public CWTurnMachine(ICWToolCrib crib, CWMachineNoOfAxis indexType)
-        {
-            this.crib = crib;
-            IndexType = indexType;
-        }
-
-        public int MachType { get { return (int)CWMachineTypes_e.CWTurn; } }
-        public CWMachineNoOfAxis IndexType { get; private set; }
+        public int MachType { get; private set; }
+        int ICWMillMachine.IndexType { get { return axes; } }
+        CWMachineNoOfAxis ICWTurnMachine.IndexType { get { return (CWMachineNoOfAxis)axes; } }
         public ICWToolCrib IGetToolCrib() { return crib; }
     }
 
