@@ -25,6 +25,16 @@ namespace vericut.tests
             });
         }
 
+        /// <summary>A copy of the default template folder without the files of that extension.</summary>
+        private static string CopyTemplateFolder(string leftOut)
+        {
+            string templates = Path.Combine(Path.GetTempPath(), "vericut-template-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(templates);
+            foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")).Where(f => !f.EndsWith(leftOut)))
+                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
+            return templates;
+        }
+
         private static string Local(string path)
         {
             return path.Replace('\\', Path.DirectorySeparatorChar);
@@ -98,10 +108,7 @@ namespace vericut.tests
         public void OkRefusesAMissingControllerAndWritesNothing()
         {
             MacroRun.ForgetSettings();
-            string templates = Path.Combine(Path.GetTempPath(), "vericut-template-" + System.Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(templates);
-            foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")).Where(f => !f.EndsWith(".ctl")))
-                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
+            string templates = CopyTemplateFolder(".ctl");
             string part = MacroRun.CopySample("bracket.sldprt");
 
             MacroRun run = Export(part, false, templates);
@@ -127,10 +134,7 @@ namespace vericut.tests
         public void OkSavesTheSettingsThatTheNextDialogShows()
         {
             MacroRun.ForgetSettings();
-            string templates = Path.Combine(Path.GetTempPath(), "vericut-template-" + System.Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(templates);
-            foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")))
-                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
+            string templates = CopyTemplateFolder(".none");
             Assert.Empty(Export(MacroRun.CopySample("bracket.sldprt"), false, templates, "/opt/simulator").Messages);
             string[] shown = null;
 
