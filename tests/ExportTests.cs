@@ -25,12 +25,12 @@ namespace vericut.tests
             });
         }
 
-        /// <summary>A copy of the default template folder without the files of that extension.</summary>
+        /// <summary>A copy of the default template folder without the files of that extension (null: none left out).</summary>
         private static string CopyTemplateFolder(string leftOut)
         {
             string templates = Path.Combine(Path.GetTempPath(), "vericut-template-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(templates);
-            foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")).Where(f => !f.EndsWith(leftOut)))
+            foreach (string file in Directory.GetFiles(Path.Combine(MacroRun.Root, "Template")).Where(f => leftOut == null || !f.EndsWith(leftOut)))
                 File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
             return templates;
         }
@@ -134,7 +134,7 @@ namespace vericut.tests
         public void OkSavesTheSettingsThatTheNextDialogShows()
         {
             MacroRun.ForgetSettings();
-            string templates = CopyTemplateFolder(".none");
+            string templates = CopyTemplateFolder(null);
             Assert.Empty(Export(MacroRun.CopySample("bracket.sldprt"), false, templates, "/opt/simulator").Messages);
             string[] shown = null;
 
