@@ -54,8 +54,9 @@ namespace vericut.tests
         public void OkWritesEveryFileInTheCoordinateSystemAndTheProjectNamesThem()
         {
             MacroRun.ForgetSettings();
-            string folder = Path.GetDirectoryName(MacroRun.CopySample("bracket.sldprt"));
-            MacroRun run = Export(Path.Combine(folder, "bracket.sldprt"), true);
+            string part = MacroRun.CopySample("bracket.sldprt");
+            string folder = Path.GetDirectoryName(part);
+            MacroRun run = Export(part, true);
 
             Assert.Empty(run.Messages);
             Assert.False(run.DialogLeftOpen);
@@ -91,8 +92,9 @@ namespace vericut.tests
         public void OkWithoutFixtureOrCoordinateSystemGivesAProjectWithoutThem()
         {
             MacroRun.ForgetSettings();
-            string folder = Path.GetDirectoryName(MacroRun.CopySample("shaft.sldprt"));
-            MacroRun run = Export(Path.Combine(folder, "shaft.sldprt"), false);
+            string part = MacroRun.CopySample("shaft.sldprt");
+            string folder = Path.GetDirectoryName(part);
+            MacroRun run = Export(part, false);
 
             Assert.Empty(run.Messages);
             XElement project = XElement.Load(Path.Combine(folder, "shaft.vcproject"));
