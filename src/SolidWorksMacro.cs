@@ -94,8 +94,8 @@ namespace vericut.csproj
                 return;
             }
 
-            // Do we have an open part for origin template?
-            if (swApp.GetDocumentCount() == 0)
+            // Do we have an open part for origin template? Without the CAD application there is none.
+            if (swApp == null || swApp.GetDocumentCount() == 0)
             {
                 utilFunctions.ShowError("No active document available. Please load the document and try again");
                 return;
@@ -232,7 +232,8 @@ namespace vericut.csproj
 
                     prot.GetObject(pmon, out obj);
 
-                    // If the table has no entry for that name, swApp stays as it was.
+                    // If the table has no entry for that name, swApp stays as it was; Main reports
+                    // no document when it is null.
                     if (obj != null)
                     { swApp = (SldWorks)obj; }
                 }

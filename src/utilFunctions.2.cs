@@ -278,7 +278,7 @@ namespace vericut.csproj
             // dVal holds the outputs in y, x, z order, with x and y as differences from the point
             // rather than absolute positions.
             dVal[1] = xm - transformMat[3, 0];
-            dVal[0] = ym + transformMat[3, 1];
+            dVal[0] = ym - transformMat[3, 1];
             dVal[2] = transformMat[3, 2];
         }
         # endregion Math Functions

@@ -133,6 +133,18 @@ namespace vericut.tests
         }
 
         [Fact]
+        public void TransformedLocationGivesYAsItGivesX()
+        {
+            // the point (0, 10, 0) at 90 degrees: y, x and z, each the point less the matrix's translation
+            object point = System.Activator.CreateInstance(typeof(CAMWORKSLib.ICWPosition).Assembly.GetType("CAMWORKSLib.CWPoint"), 0.0, 10.0, 0.0);
+            double[] values = new double[3];
+            System.Reflection.Assembly.LoadFrom(Path.Combine(MacroRun.Root, "bin", "vericut.dll")).GetType("vericut.csproj.utilFunctions")
+                .GetMethod("GetTransformedLocation").Invoke(null, new[] { point, System.Math.PI / 2, values });
+
+            Assert.Equal(new double[] { 0, 10, 0 }, values.Select(v => System.Math.Round(v, 6) + 0.0));
+        }
+
+        [Fact]
         public void OkSavesTheSettingsThatTheNextDialogShows()
         {
             MacroRun.ForgetSettings();
