@@ -371,6 +371,9 @@ namespace vericut.csproj
                 }
             }
 
+            // Every path that gets here closes the wait form, also where no CAD application or
+            // active document was found.
+            waitForm.Close();
         }
 
         private void Help_Click(object sender, System.EventArgs e)

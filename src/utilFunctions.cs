@@ -153,7 +153,7 @@ namespace vericut.csproj
                 RegistryKey pUserKey = Registry.Users;
                 // CreateSubKey opens or creates each level, so reading also creates the key chain
                 // under the current user.
-                Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software");
+                using (Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software"))
                 if (ourKey != null)
                 {
                     // Disposing the nested keys in this order releases each handle after its
@@ -192,7 +192,7 @@ namespace vericut.csproj
         public static void setVericutAppValues(string vcTmplPath,string vcExePath, bool vcRunCheck)
         {
             RegistryKey pUserKey = Registry.Users;
-            Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software");
+            using (Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software"))
             if (ourKey != null)
             {
                 using (RegistryKey pSoftwareKey = ourKey.CreateSubKey("Ralbeto"))
