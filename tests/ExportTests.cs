@@ -135,7 +135,7 @@ namespace vericut.tests
         [Fact]
         public void TransformedLocationGivesYAsItGivesX()
         {
-            // the point (0, 10, 0) at 90 degrees: y, x and z, each the point less the matrix's translation
+            // the point (0, 10, 0) at 90 degrees, in y, x, z order: y, like x, is the point less the matrix's translation
             object point = System.Activator.CreateInstance(typeof(CAMWORKSLib.ICWPosition).Assembly.GetType("CAMWORKSLib.CWPoint"), 0.0, 10.0, 0.0);
             double[] values = new double[3];
             System.Reflection.Assembly.LoadFrom(Path.Combine(MacroRun.Root, "bin", "vericut.dll")).GetType("vericut.csproj.utilFunctions")
