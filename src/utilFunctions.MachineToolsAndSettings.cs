@@ -150,30 +150,29 @@ namespace vericut.csproj
             string appVcExePath = "";
             string appVcRunCheck = "";
 
-                RegistryKey pUserKey = Registry.Users;
                 // CreateSubKey opens or creates each level, so reading also creates the key chain
                 // under the current user.
-                using (Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software"))
-                if (ourKey != null)
+                using (RegistryKey pSoftwareKey = Registry.CurrentUser.CreateSubKey("Software"))
+                if (pSoftwareKey != null)
                 {
                     // Disposing the nested keys in this order releases each handle after its
                     // children.
-                    using (RegistryKey pSoftwareKey = ourKey.CreateSubKey("Ralbeto"))
+                    using (RegistryKey pRalbetoKey = pSoftwareKey.CreateSubKey("Ralbeto"))
                     {
-                        using (RegistryKey pRalbetoKey = pSoftwareKey.CreateSubKey("CAMWorks"))
+                        using (RegistryKey pCAMWorksKey = pRalbetoKey.CreateSubKey("CAMWorks"))
                         {
-                            using (RegistryKey pTECWorksKey = pRalbetoKey.CreateSubKey("Utilities"))
+                            using (RegistryKey pUtilitiesKey = pCAMWorksKey.CreateSubKey("Utilities"))
                             {
-                                using (RegistryKey rRDAQualityKey = pTECWorksKey.CreateSubKey("Vericut"))
+                                using (RegistryKey pVericutKey = pUtilitiesKey.CreateSubKey("Vericut"))
                                 {
                                     //read the location of the Vericut template file
-                                    appVcTmplPath = (string)rRDAQualityKey.GetValue("vcTmplPath", "");
+                                    appVcTmplPath = (string)pVericutKey.GetValue("vcTmplPath", "");
 
                                     //read the location of the Vericut executable
-                                    appVcExePath = (string)rRDAQualityKey.GetValue("vcExePath", "");
+                                    appVcExePath = (string)pVericutKey.GetValue("vcExePath", "");
 
                                     //read whether Vericut should be run after the export
-                                    appVcRunCheck = (string)rRDAQualityKey.GetValue("vcRunCheck", "");
+                                    appVcRunCheck = (string)pVericutKey.GetValue("vcRunCheck", "");
                                 }
                             }
                         }
@@ -191,29 +190,28 @@ namespace vericut.csproj
         /// </summary>
         public static void setVericutAppValues(string vcTmplPath,string vcExePath, bool vcRunCheck)
         {
-            RegistryKey pUserKey = Registry.Users;
-            using (Microsoft.Win32.RegistryKey ourKey = Registry.CurrentUser.CreateSubKey("Software"))
-            if (ourKey != null)
+            using (RegistryKey pSoftwareKey = Registry.CurrentUser.CreateSubKey("Software"))
+            if (pSoftwareKey != null)
             {
-                using (RegistryKey pSoftwareKey = ourKey.CreateSubKey("Ralbeto"))
+                using (RegistryKey pRalbetoKey = pSoftwareKey.CreateSubKey("Ralbeto"))
                 {
-                    using (RegistryKey pRalbetoKey = pSoftwareKey.CreateSubKey("CAMWorks"))
+                    using (RegistryKey pCAMWorksKey = pRalbetoKey.CreateSubKey("CAMWorks"))
                     {
-                        using (RegistryKey pTECWorksKey = pRalbetoKey.CreateSubKey("Utilities"))
+                        using (RegistryKey pUtilitiesKey = pCAMWorksKey.CreateSubKey("Utilities"))
                         {
-                            using (RegistryKey rRDAQualityKey = pTECWorksKey.CreateSubKey("Vericut"))
+                            using (RegistryKey pVericutKey = pUtilitiesKey.CreateSubKey("Vericut"))
                             {
                                 //save the location of the Vericut template file and executable
-                                rRDAQualityKey.SetValue("vcTmplPath", vcTmplPath);
-                                rRDAQualityKey.SetValue("vcExePath", vcExePath);
+                                pVericutKey.SetValue("vcTmplPath", vcTmplPath);
+                                pVericutKey.SetValue("vcExePath", vcExePath);
                                 if (vcRunCheck)
                                 {
                                     //Run check - on
-                                    rRDAQualityKey.SetValue("vcRunCheck", "true");
+                                    pVericutKey.SetValue("vcRunCheck", "true");
                                 }
                                 else
                                 {
-                                    rRDAQualityKey.SetValue("vcRunCheck", "false");
+                                    pVericutKey.SetValue("vcRunCheck", "false");
                                 }
                             }
 
