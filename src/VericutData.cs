@@ -327,7 +327,7 @@ namespace vericut.csproj
         private static ModelDoc2 GetActiveModel()
         {
             SldWorks swApp = SolidWorksMacro.swA;
-            return swApp == null ? null : (ModelDoc2)swApp.IActiveDoc2;
+            return swApp == null ? null : swApp.IActiveDoc2;
         }
 
         /// <summary>

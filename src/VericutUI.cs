@@ -55,7 +55,7 @@ namespace vericut.csproj
             if (g_SldWorks != null)
             {
 
-                ModelDoc2 swModel = (ModelDoc2)g_SldWorks.IActiveDoc2;
+                ModelDoc2 swModel = g_SldWorks.IActiveDoc2;
 
 
                 if (swModel != null)
@@ -247,7 +247,7 @@ namespace vericut.csproj
             if (g_SldWorks != null)
             {
 
-                ModelDoc2 swModel = (ModelDoc2)g_SldWorks.IActiveDoc2;
+                ModelDoc2 swModel = g_SldWorks.IActiveDoc2;
 
                 if (swModel != null)
                 {
@@ -352,8 +352,7 @@ namespace vericut.csproj
 
                     // Settings are stored only once every export step has been reached, so an
                     // aborted run keeps the previously saved paths.
-                    bool bRun = chkRunVericut.Checked;
-                    utilFunctions.setVericutAppValues(txtVericutTmpl.Text, txtVericutPath.Text, bRun);
+                    utilFunctions.setVericutAppValues(txtVericutTmpl.Text, txtVericutPath.Text, chkRunVericut.Checked);
 
                     if (chkRunVericut.Checked)
                     {
