@@ -152,23 +152,23 @@ namespace vericut.csproj
 
         private void btnbrowseOutput_Click(object sender, System.EventArgs e)
         {
-            FolderBrowserDialog saveFileDlg = new FolderBrowserDialog();
-            saveFileDlg.SelectedPath = txtOutputPath.Text;
+            FolderBrowserDialog folderDlg = new FolderBrowserDialog();
+            folderDlg.SelectedPath = txtOutputPath.Text;
 
-            if (saveFileDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (folderDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                txtOutputPath.Text = saveFileDlg.SelectedPath;
+                txtOutputPath.Text = folderDlg.SelectedPath;
             }
         }
 
         private void cmdBrowseVericut_Click(object sender, System.EventArgs e)
         {
-            FolderBrowserDialog saveFileDlg = new FolderBrowserDialog();
-            saveFileDlg.SelectedPath = txtVericutTmpl.Text;
+            FolderBrowserDialog folderDlg = new FolderBrowserDialog();
+            folderDlg.SelectedPath = txtVericutTmpl.Text;
 
-            if (saveFileDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (folderDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                txtVericutTmpl.Text = saveFileDlg.SelectedPath;
+                txtVericutTmpl.Text = folderDlg.SelectedPath;
             }
 
             // with vericut tmpl library set, bring over the template file names.
@@ -189,20 +189,20 @@ namespace vericut.csproj
         private void cmdVericutPath_Click(object sender, System.EventArgs e)
         {
 
-            FolderBrowserDialog saveFileDlg = new FolderBrowserDialog();
+            FolderBrowserDialog folderDlg = new FolderBrowserDialog();
             // With no path set yet, browsing starts in Program Files.
             if (txtVericutPath.Text.Length > 0)
             {
-                saveFileDlg.SelectedPath = txtVericutPath.Text;
+                folderDlg.SelectedPath = txtVericutPath.Text;
             }
             else
             {
-                saveFileDlg.SelectedPath = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+                folderDlg.SelectedPath = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
             }
 
-            if (saveFileDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (folderDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                txtVericutPath.Text = saveFileDlg.SelectedPath;
+                txtVericutPath.Text = folderDlg.SelectedPath;
             }
         }
 
