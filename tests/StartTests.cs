@@ -28,7 +28,7 @@ namespace vericut.tests
             Assert.Empty(run.Messages);
             Assert.Equal(new[] { "bracket", folder, folder + "\\bracket.mcd", MacroRun.Root + "\\Template", "Default.vcproject", "" }, fields);
             Assert.Equal(new[] { "Default.vcproject" }, templates);
-            // J7: Cancel closes the dialog and writes nothing
+            // Cancel closes the dialog and writes nothing
             Assert.False(run.DialogLeftOpen);
             Assert.True(seen.IsDisposed || !seen.Visible);
             Assert.Equal(new[] { part }, Directory.GetFiles(folder));
