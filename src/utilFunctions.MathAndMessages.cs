@@ -59,7 +59,7 @@ namespace vericut.csproj
             double[,] thisMatrix = new double[4, 4];
 
             // Full 4x4 determinant; a negative value means the axes form a left-handed frame.
-            double dMatrix = iMatrix[0, 3] * iMatrix[1, 2] * iMatrix[2, 1] * iMatrix[3, 0] -
+            double dDeterminant = iMatrix[0, 3] * iMatrix[1, 2] * iMatrix[2, 1] * iMatrix[3, 0] -
                             iMatrix[0, 2] * iMatrix[1, 3] * iMatrix[2, 1] * iMatrix[3, 0] -
                             iMatrix[0, 3] * iMatrix[1, 1] * iMatrix[2, 2] * iMatrix[3, 0] +
                             iMatrix[0, 1] * iMatrix[1, 3] * iMatrix[2, 2] * iMatrix[3, 0] +
@@ -84,7 +84,7 @@ namespace vericut.csproj
                             iMatrix[0, 1] * iMatrix[1, 0] * iMatrix[2, 2] * iMatrix[3, 3] +
                             iMatrix[0, 0] * iMatrix[1, 1] * iMatrix[2, 2] * iMatrix[3, 3];
 
-            if (dMatrix < 0.0)         //This matrix is left handed system.
+            if (dDeterminant < 0.0)         //This matrix is left handed system.
             {
                 // we are going to convert this to right handed system.
                 double[,] reflectionMatrix = new double[4, 4];
